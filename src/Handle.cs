@@ -1,4 +1,3 @@
-using Assets.Scripts.Economic;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -71,11 +70,12 @@ public class Handle : MonoBehaviour
     
 
     /// <summary>
-    /// Public release path. It plays the fly animation and then the jump animation. Unlike the
-    /// input paths, it does not show powerUpsView.
+    /// Public release path. It plays the fly animation and then the jump animation.
     /// </summary>
     public void letGo()
     {
+        Cam.Instance.powerUpsView.SetActive(true);
+
         player.GetComponent<Player>().playFly();
         
 
@@ -182,7 +182,6 @@ public class Handle : MonoBehaviour
         {
             Destroy(player.GetComponent<BoxCollider2D>());
 
-            // letGo and the swipe path set angular drag to 1.
             player.GetComponent<Rigidbody2D>().angularDrag = 1f;
 
             player.GetComponent<Player>().didCutRope = true;
@@ -214,13 +213,12 @@ public class Handle : MonoBehaviour
             if (Input.GetKeyUp("right") && !cam.mainMenu.activeSelf && !cam.showTheInstructions)
             {
 
-                // Shown on key and swipe release only.
                 Cam.Instance.powerUpsView.SetActive(true);
 
-                // The key path plays only the jump animation, not fly.
-                player.GetComponent<Player>().playJump();
-
+                player.GetComponent<Player>().playFly();
                 Destroy(this.gameObject);
+
+                player.GetComponent<Player>().playJump();
 
                 player.GetComponent<Player>().applyPowers();
 
@@ -306,9 +304,7 @@ public class Handle : MonoBehaviour
                 {
                     Destroy(player.GetComponent<BoxCollider2D>());
 
-                    // This path sets angular drag to 0, while letGo and the swipe path set it to
-                    // 1.
-                    player.GetComponent<Rigidbody2D>().angularDrag = 0f;
+                    player.GetComponent<Rigidbody2D>().angularDrag = 1f;
 
                     player.GetComponent<Player>().didCutRope = true;
 

@@ -6,7 +6,7 @@ public class Star : MonoBehaviour
 {
     void Start()
     {
-        
+        StartCoroutine(FadeTo(0.0f, 0.5f));
     }
     // Update is called once per frame
     void Update()

@@ -165,7 +165,10 @@ public class UIScripts : MonoBehaviour
 
     void Start()
     {
-
+        if (DataService.Instance.drawMode)
+        {
+            drawingStuff.SetActive(true);
+        }
     }
 
     void Update()

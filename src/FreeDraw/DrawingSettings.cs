@@ -126,10 +126,10 @@ namespace FreeDraw
         public void addPixel(int x, int y) {
             Debug.Log(currentColor);
             // Scales 0..1 to 0..255 and truncates, so 1.0 gives 255 and 0.5 gives 127.
-            int alpha = (int)(currentColor.a * 100 * 2.55);
-            int red = (int)(currentColor.r * 100 * 2.55);
-            int green = (int)(currentColor.g * 100 * 2.55);
-            int blue = (int)(currentColor.b * 100 * 2.55);
+            int alpha = (int)(currentColor.a * 255);
+            int red = (int)(currentColor.r * 255);
+            int green = (int)(currentColor.g * 255);
+            int blue = (int)(currentColor.b * 255);
 
             int[] arr = new int[] { x, y, red, green, blue, alpha };
             int existsAt = exists(x, y);
