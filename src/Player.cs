@@ -716,7 +716,7 @@ public class Player : MonoBehaviour {
 
 						// The return skips the heart and store handling in this frame. After that,
 						// isUsingBird keeps it skipped until setLast clears it.
-						if (!didUseBird && cam.heartCount == 0) {
+						if (!didUseBird && cam.heartCount == 0 && !didUseHeart) {
 							isUsingBird = true;
 							didUseBird = true;
 						if (DataService.Instance.powerUpType == "pepe") {
@@ -748,9 +748,9 @@ public class Player : MonoBehaviour {
 							Invoke ("setLast", 2);
 							didUseHeart = true;
 						}
-					} else {
-						// With no hearts left, the character is frozen and the store opens once, 2
-						// seconds later.
+					} else if (!didUseHeart) {
+						// With no hearts left and none just used, the character is frozen and the
+						// store opens once, 2 seconds later.
 						gameObject.GetComponent<Rigidbody2D> ().velocity = new Vector2 (0, 0);
 						gameObject.GetComponent<Rigidbody2D> ().gravityScale = 0;
 						if (!didShowStore) {

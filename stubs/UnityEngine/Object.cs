@@ -2,6 +2,7 @@
 // scripts here. Only the members the scripts call are present.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -85,6 +86,8 @@ namespace UnityEngine
                 if (c is T t && !c.destroyed) return t;
             return default(T);
         }
+
+        public T[] GetComponents<T>() { return components.Where(c => !c.destroyed).OfType<T>().ToArray(); }
 
         public T AddComponent<T>() where T : Component, new() { return (T)AddComponent(typeof(T)); }
 

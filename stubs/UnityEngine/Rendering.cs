@@ -1,6 +1,7 @@
 // Stand-in of the Unity engine: textures with real pixels, sprites, renderers, the camera's
 // screen-to-world mapping, and audio that only records what was played.
 using System;
+using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -89,11 +90,11 @@ namespace UnityEngine
         public float volume = 1;
         public AudioClip clip;
 
-        /// <summary>The last clip played: there is no sound here.</summary>
-        public AudioClip lastPlayed;
+        /// <summary>The clips played, in order: there is no sound here.</summary>
+        public readonly List<AudioClip> played = new List<AudioClip>();
 
-        public void Play() { lastPlayed = clip; }
+        public void Play() { played.Add(clip); }
 
-        public void PlayOneShot(AudioClip clip) { lastPlayed = clip; }
+        public void PlayOneShot(AudioClip clip) { played.Add(clip); }
     }
 }

@@ -41,8 +41,8 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) { Console.WriteLine(message); }
-        public static void LogError(object message) { Console.WriteLine("error: " + message); }
-        public static void LogException(Exception e) { Console.WriteLine("exception: " + e); }
+        public static void LogError(object message) { Console.WriteLine("[error] " + message); }
+        public static void LogException(Exception e) { Console.WriteLine("[exception] " + e); }
     }
 
     public class TextAsset : Object
@@ -74,7 +74,11 @@ namespace UnityEngine
         string selected = "";
 
         public void SelectAll() { selected = text; }
-        public void Copy() { GUIUtility.systemCopyBuffer = selected; }
+        public void Copy()
+        {
+            GUIUtility.systemCopyBuffer = selected;
+            Debug.Log("clipboard: " + selected);
+        }
     }
 
     public static class GUI
