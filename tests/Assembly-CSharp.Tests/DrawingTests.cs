@@ -1,5 +1,6 @@
 using System.Net.Http;
 using System.Text;
+using System.Threading.Tasks;
 using FreeDraw;
 using UnityEngine;
 using Xunit;
@@ -11,12 +12,12 @@ public class DrawingTests : GameTest
     /// <summary>The board's 64x64 pixels are centred on the screen (512, 300), 7.5 screen pixels each.</summary>
     void DrawMode() { Run("frames 2", "call Store StoreViewController.startDrawMode", "frames 4"); }
 
-    string Canvas() { return http.GetStringAsync(host.ServerAddress + "/pixels").Result; }
+    Task<string> Canvas() { return http.GetStringAsync(host.ServerAddress + "/pixels"); }
 
     static string Price() { return Label("SatText"); }
 
     [Fact]
-    public void A_drawing_is_painted_saved_to_the_server_and_loaded_next_time()
+    public async Task A_drawing_is_painted_saved_to_the_server_and_loaded_next_time()
     {
         DrawMode();
         Assert.False(Shown("LoadingText"));
@@ -28,8 +29,9 @@ public class DrawingTests : GameTest
         Assert.False(Shown("AlertButton"));
         Run("frames 2");
         Assert.Equal("Saved 18 pixels", Label("AlertText"));
-        Assert.Contains("[32,32,255,0,0,255]", Canvas());
-        Assert.Contains("[40,32,0,0,255,255]", Canvas());
+        string canvas = await Canvas();
+        Assert.Contains("[32,32,255,0,0,255]", canvas);
+        Assert.Contains("[40,32,0,0,255,255]", canvas);
 
         Run("call DrawingTools DrawingSettings.close", "frames 2");
         Assert.False(DataService.Instance.drawMode);
@@ -38,9 +40,9 @@ public class DrawingTests : GameTest
     }
 
     [Fact]
-    public void Each_coordinate_is_priced_once_erasing_drops_new_pixels_and_counts_removed_ones()
+    public async Task Each_coordinate_is_priced_once_erasing_drops_new_pixels_and_counts_removed_ones()
     {
-        http.PostAsync(host.ServerAddress + "/pixels", new StringContent("{\"data\":{\"pixels\":[[10,10,0,255,0,255]],\"user_id\":\"\"}}", Encoding.UTF8, "application/json")).Wait();
+        await http.PostAsync(host.ServerAddress + "/pixels", new StringContent("{\"data\":{\"pixels\":[[10,10,0,255,0,255]],\"user_id\":\"\"}}", Encoding.UTF8, "application/json"));
         DrawMode();
         Run("mouse down 512 300", "mouse move 512 300", "mouse up");
         Assert.Equal("9 SAT \nremoved pixels: 0", Price());
@@ -67,11 +69,11 @@ public class DrawingTests : GameTest
     }
 
     [Fact]
-    public void Nothing_is_sent_before_the_canvas_has_loaded()
+    public async Task Nothing_is_sent_before_the_canvas_has_loaded()
     {
         Run("frames 2", "call Store StoreViewController.startDrawMode", "frames 2", "call DrawingTools DrawingSettings.savePixels", "frames 2");
         Assert.False(PlayerPrefs.HasKey("currentPixels"));
         Assert.False(Shown("AlertView"));
-        Assert.Equal("{\"pixels\":[]}", Canvas());
+        Assert.Equal("{\"pixels\":[]}", await Canvas());
     }
 }
