@@ -101,8 +101,8 @@ public sealed class Host : IDisposable
             case "call": return Call(Find(w[1]), w[2], w.Skip(3).ToArray());
             case "set":
                 Member(Find(w[1]), w[2], out object owner, out MemberInfo member);
-                string text = line.Substring(line.IndexOf(w[2], line.IndexOf(w[1]) + w[1].Length) + w[2].Length).Trim();
-                SetValue(owner, member, Parse(text, MemberType(member)));
+                string[] parts = line.Split((char[])null, 4, StringSplitOptions.RemoveEmptyEntries);
+                SetValue(owner, member, Parse(parts.Length > 3 ? parts[3].Trim() : "", MemberType(member)));
                 return "";
             case "get":
                 Member(Find(w[1]), w[2], out owner, out member);
