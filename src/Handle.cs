@@ -62,7 +62,9 @@ public class Handle : MonoBehaviour
 
     void OnDestroy()
     {
-        if (Instance != null)
+        // Only this handle's own component goes: a newer Instance is left alone, and Instance
+        // stays set so Player can still read its sprites after the release.
+        if (Instance == this)
         {
             Destroy(Instance);
         }

@@ -42,6 +42,8 @@ public class LNLink : MonoBehaviour
 
     public void unlinkWallet()
     {
+        // Stops a channel check still polling for the old wallet.
+        StopAllCoroutines();
         Cam.Instance.linkingState = 0;
         PlayerPrefs.DeleteKey("user_pub_key");
         LangCont.Instance.setTrans(linkButtonText, "link_denryu");
@@ -276,9 +278,9 @@ public class LNLink : MonoBehaviour
     void OnDestroy()
     {
 
-        if (Instance != null)
+        if (Instance == this)
         {
-            Destroy(Instance);
+            Instance = null;
         }
     }
 }

@@ -593,7 +593,7 @@ public class Player : MonoBehaviour {
 						}
 					}
 
-					if (didTapInput() && !cam.mainMenu.activeSelf) {
+					else if (didTapInput() && !cam.mainMenu.activeSelf) {
 						if (gameObject.GetComponent<Rigidbody2D> ().velocity.magnitude < 50) {
 							playPush ();
 
@@ -1127,8 +1127,7 @@ public class Player : MonoBehaviour {
             // effect at the end of the frame, so the added collider is the one that remains.
             Destroy(GetComponent<PolygonCollider2D>());
             Destroy(GetComponent<CircleCollider2D>());
-            gameObject.AddComponent<CircleCollider2D>();
-            GetComponent<CircleCollider2D>().sharedMaterial = SprinyMat;
+            gameObject.AddComponent<CircleCollider2D>().sharedMaterial = SprinyMat;
 			gravityPowerUpUsed = false;
         }
 
@@ -1482,6 +1481,7 @@ public class Player : MonoBehaviour {
 					effects.PlayOneShot (bananaSound);
 				}
 			}
+			return;
 		}
 
 		if (!cam.isSwingThing) {
@@ -1665,8 +1665,8 @@ public class Player : MonoBehaviour {
 	/// Clears this instance when the object is destroyed.
 	/// </summary>
 	void OnDestroy() {
-		if (Instance != null) {
-			Destroy (Instance);
+		if (Instance == this) {
+			Instance = null;
 		}
 	}
 

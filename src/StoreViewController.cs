@@ -178,7 +178,7 @@ public class StoreViewController : MonoBehaviour
                 Debug.LogError("small tip swing is null");
                 try {
                     Debug.LogError("setting small from tag");
-                    GameObject.FindWithTag("smallTipSwing").GetComponent<AlphaChange>().setAlpha(0.4f);
+                    GameObject.FindWithTag("smallTipSwing")?.GetComponent<AlphaChange>().setAlpha(0.4f);
                 } catch (UnityException e) {
                     Debug.LogError(e);
                 }
@@ -193,7 +193,7 @@ public class StoreViewController : MonoBehaviour
                    
             } else {
                 try {
-                     GameObject.FindWithTag("smallTipSwing").GetComponent<AlphaChange>().setAlpha(1f);
+                     GameObject.FindWithTag("smallTipSwing")?.GetComponent<AlphaChange>().setAlpha(1f);
                 } catch (UnityException) {
                 }
             }
@@ -209,7 +209,7 @@ public class StoreViewController : MonoBehaviour
                 largeTipSwing.GetComponent<AlphaChange>().setAlpha(0.4f);
             } else {
                     try {
-                      GameObject.FindWithTag("largeTipSwing").GetComponent<AlphaChange>().setAlpha(0.4f);
+                      GameObject.FindWithTag("largeTipSwing")?.GetComponent<AlphaChange>().setAlpha(0.4f);
                      } catch (UnityException) {
 
                      }
@@ -246,11 +246,9 @@ public class StoreViewController : MonoBehaviour
 
       void OnDestroy()
     {
-        if (Instance != null)
+        if (Instance == this)
         {
-            // Instance is never set to null here, so later code can still read it after the object
-            // is destroyed.
-            Destroy(Instance);
+            Instance = null;
         }
     }
 }

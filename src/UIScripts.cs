@@ -157,9 +157,9 @@ public class UIScripts : MonoBehaviour
     
     void OnDestroy()
     {
-        if (Instance != null)
+        if (Instance == this)
         {
-            Destroy(Instance);
+            Instance = null;
         }
     }
 

@@ -43,9 +43,9 @@ namespace FreeDraw
         }
         void OnDestroy()
         {
-            if (Instance != null)
+            if (Instance == this)
             {
-                Destroy(Instance);
+                Instance = null;
             }
         }
 
@@ -141,6 +141,13 @@ namespace FreeDraw
                 {
                     Debug.Log("removing");
                     drawnPixels.RemoveAt(existsAt);
+                    // A pixel the snapshot already had is erased too, so it is recorded and
+                    // counted as a first erasure of it would be.
+                    if (prevTexture.GetPixel(x, ((int)Drawable.Instance.drawable_sprite.rect.height - y) % (int)Drawable.Instance.drawable_sprite.rect.height).a != 0)
+                    {
+                        removedAmount++;
+                        drawnPixels.Add(arr);
+                    }
 
                 }
                 else
@@ -212,7 +219,7 @@ namespace FreeDraw
 
         public void zoomIn()
         {
-            Cam.Instance.mainCamera.orthographicSize = Cam.Instance.mainCamera.orthographicSize - 1;
+            Cam.Instance.mainCamera.orthographicSize = Mathf.Max(1, Cam.Instance.mainCamera.orthographicSize - 1);
         }
 
 
@@ -276,7 +283,8 @@ namespace FreeDraw
         }
 		public void PartialSetEraser()
 		{
-			SetMarkerColour(new Color(255, 255, 255, 0.5f));
+            currentColor = new Color(1f, 1f, 1f, 0.5f);
+            SetMarkerColour(currentColor);
 		}
 	}
 }

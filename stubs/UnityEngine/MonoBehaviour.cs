@@ -15,6 +15,8 @@ namespace UnityEngine
 
         public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine); }
 
+        public void StopAllCoroutines() { Engine.StopCoroutines(this); }
+
         public static void print(object message) { Debug.Log(message); }
     }
 

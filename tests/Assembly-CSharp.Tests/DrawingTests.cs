@@ -58,6 +58,11 @@ public class DrawingTests : GameTest
         Run("call DrawingTools DrawingSettings.reset");
         Assert.Equal("0 SAT \nremoved pixels: 0", Price());
         Assert.Equal(Color.green, Drawable.Instance.drawable_texture.GetPixel(10, 54));
+
+        // Painted over, then erased: the loaded pixel's erasure is still sent and counted.
+        Run("call DrawingTools DrawingSettings.SetMarkerRed", "mouse down 347 465", "mouse up");
+        Run("call DrawingTools DrawingSettings.SetEraser", "mouse down 347 465", "mouse up");
+        Assert.Equal("1 SAT \nremoved pixels: 1", Price());
     }
 
     [Fact]
@@ -66,6 +71,9 @@ public class DrawingTests : GameTest
         DrawMode();
         Run("set DrawingTools DrawingSettings.currentColor 1,0.5,0,1", "call DrawingTools DrawingSettings.addPixel 1 1");
         Assert.Equal(new[] { 1, 1, 255, 127, 0, 255 }, DrawingSettings.Instance.drawnPixels[0]);
+        Run("call DrawingTools DrawingSettings.PartialSetEraser", "call DrawingTools DrawingSettings.addPixel 2 2");
+        Assert.Equal(new Color(1, 1, 1, 0.5f), Drawable.Pen_Colour);
+        Assert.Equal(new[] { 2, 2, 255, 255, 255, 127 }, DrawingSettings.Instance.drawnPixels[1]);
     }
 
     [Fact]

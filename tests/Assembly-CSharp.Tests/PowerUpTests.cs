@@ -21,6 +21,16 @@ public class PowerUpTests : GameTest
     }
 
     [Fact]
+    public void The_spring_leaves_one_collider_with_the_springy_material()
+    {
+        Run("call DataService DataService.powerUps.Add spring");
+        Release();
+        Run("call Player Player.selectPowerUp spring", "frames 1");
+        Assert.Null(Player.GetComponent<PolygonCollider2D>());
+        Assert.Equal("Springy", Player.GetComponent<CircleCollider2D>().sharedMaterial.name);
+    }
+
+    [Fact]
     public void A_power_up_not_owned_is_refused()
     {
         Run("call DataService DataService.powerUps.Add bomb");

@@ -37,6 +37,13 @@ public class RoundTests : GameTest
         Assert.Equal(new Vector2(speed, 0), Body.velocity);
     }
 
+    [Fact]
+    public void A_tap_with_the_buttons_hidden_pushes_once()
+    {
+        Run("frames 2", "call MainCamera Cam.play", "call MainCamera Cam.hideButtons", "press space");
+        Assert.Equal(new Vector2(20, 0), Body.velocity);
+    }
+
     [Theory]
     [InlineData("call Handle Handle.letGo")]
     [InlineData("press right")]

@@ -14,4 +14,18 @@ public class StartTests : GameTest
         Assert.StartsWith("error: unknown command 'jump'", host.Run("jump"));
         Assert.Equal("PlaysNum Text.text = 4", host.Run("get PlaysNum Text.text"));
     }
+
+    [Fact]
+    public void A_copy_woken_before_the_old_one_goes_stays_the_instance()
+    {
+        Run("frames 2");
+        foreach (string name in new[] { "Handle", "LNLink", "Store", "UI", "Player" })
+        {
+            UnityEngine.Object.Instantiate(Find(name));
+            UnityEngine.Object.Destroy(Find(name));
+        }
+        Run("frames 1");
+        Assert.All(new UnityEngine.Object[] { Handle.Instance, LNLink.Instance, StoreViewController.Instance, UIScripts.Instance, Player.Instance },
+            instance => Assert.True(instance != null && instance.name.EndsWith("(Clone)")));
+    }
 }

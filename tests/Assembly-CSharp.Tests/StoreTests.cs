@@ -46,6 +46,17 @@ public class StoreTests : GameTest
     }
 
     [Fact]
+    public void The_store_opens_and_the_tips_follow_the_coins_when_the_swing_tips_are_missing()
+    {
+        Run("set SmallTipSwing GameObject.activeSelf false", "set LargeTipSwing GameObject.activeSelf false");
+        Release();
+        Land();
+        Assert.Equal("4", Label("PlaysNum"));
+        Run("pref int smallCoinCount 1", "call Store StoreViewController.updateTipButtons");
+        Assert.Equal(new[] { 1f, 0.4f }, new[] { Alpha("SmallTip"), Alpha("LargeTip") });
+    }
+
+    [Fact]
     public void Draw_mode_is_kept_across_the_reload_and_left_the_same_way()
     {
         Run("frames 2", "call Store StoreViewController.startDrawMode", "frames 2");

@@ -37,6 +37,15 @@ public class WalletTests : GameTest
     }
 
     [Fact]
+    public void Unlinking_while_the_channel_opens_stops_the_polling()
+    {
+        Link("0");
+        Run("call LNLink LNLink.unlinkWallet", "wait 10.1");
+        Assert.Equal(0, Cam.Instance.linkingState);
+        Assert.Equal("Link your Lightning wallet", Label("LinkButtonText"));
+    }
+
+    [Fact]
     public void A_node_the_server_does_not_know_is_forgotten_and_the_link_offered_again()
     {
         Run("pref string user_pub_key 02gone", "wait 0.5");
