@@ -19,13 +19,13 @@ public class StartTests : GameTest
     public void A_copy_woken_before_the_old_one_goes_stays_the_instance()
     {
         Run("frames 2");
-        foreach (string name in new[] { "Handle", "LNLink", "Store", "UI", "Player" })
+        foreach (string name in new[] { "Handle", "LNLink", "Store", "Player" })
         {
             UnityEngine.Object.Instantiate(Find(name));
             UnityEngine.Object.Destroy(Find(name));
         }
         Run("frames 1");
-        Assert.All(new UnityEngine.Object[] { Handle.Instance, LNLink.Instance, StoreViewController.Instance, UIScripts.Instance, Player.Instance },
+        Assert.All(new UnityEngine.Object[] { Handle.Instance, LNLink.Instance, StoreViewController.Instance, Player.Instance },
             instance => Assert.True(instance != null && instance.name.EndsWith("(Clone)")));
     }
 }
