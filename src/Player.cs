@@ -213,7 +213,7 @@ public class Player : MonoBehaviour {
 		scaleSize = 1;
 
         // The power-up holder survives scene reloads, which reset() uses to restart the level.
-        UnityEngine.Object.DontDestroyOnLoad(powerUpType);
+        DontDestroyOnLoad(powerUpType);
 
 		gotLetter = "";
 		cam = camera.GetComponent<Cam> ();
@@ -486,7 +486,7 @@ public class Player : MonoBehaviour {
 
                 gameObject.GetComponent<Rigidbody2D>().AddForce(new Vector2(5000f, 0), ForceMode2D.Impulse);
 
-                theJet = Instantiate(jet, new Vector3(transform.position.x - 0.7f, transform.position.y - 0.2f, 0), Quaternion.identity) as Transform;
+                theJet = Instantiate(jet, new Vector3(transform.position.x - 0.7f, transform.position.y - 0.2f, 0), Quaternion.identity);
                 theJet.transform.Rotate(new Vector3(90, -90, theJet.transform.eulerAngles.z));
 
                 theJet.transform.parent = transform;
@@ -512,7 +512,7 @@ public class Player : MonoBehaviour {
                 gameObject.GetComponent<Rigidbody2D>().AddForce(new Vector2(2.5f * 320f, 800f), ForceMode2D.Impulse);
 
                 GetComponent<SpriteRenderer>().sprite = explodedMonkey;
-                theExplosion = Instantiate(explosion, new Vector3(transform.position.x, transform.position.y, 0), Quaternion.identity) as Transform;
+                theExplosion = Instantiate(explosion, new Vector3(transform.position.x, transform.position.y, 0), Quaternion.identity);
 				if ( PlayerPrefs.GetString ("sound", "on") == "on") {
 					effects.volume = 1f;
 					effects.PlayOneShot (bombSound);
@@ -911,8 +911,8 @@ public class Player : MonoBehaviour {
 		float screenWidth = 1024;
 		float screenHeight = 600;
 
-		float scaleX = UnityEngine.Screen.width / screenWidth;
-		float scaleY = UnityEngine.Screen.height / screenHeight;
+		float scaleX = Screen.width / screenWidth;
+		float scaleY = Screen.height / screenHeight;
 		GUI.matrix = Matrix4x4.TRS(new Vector3(0,0,0), Quaternion.identity, new Vector3(scaleX,scaleY,1));
 		if (flashMessage) {
 			GUI.Label(new Rect(screenWidth/2 -200, screenHeight/2 -100, 400,100), gotLetter, guiStyleFlash);
@@ -934,7 +934,7 @@ public class Player : MonoBehaviour {
 
 				gameObject.GetComponent<Rigidbody2D> ().AddForce (new Vector2 (5000f, 0), ForceMode2D.Impulse);
 
-				theJet = Instantiate(jet, new Vector3(transform.position.x - 0.7f, transform.position.y - 0.2f, 0), Quaternion.identity) as Transform;
+				theJet = Instantiate(jet, new Vector3(transform.position.x - 0.7f, transform.position.y - 0.2f, 0), Quaternion.identity);
                 theJet.transform.Rotate(new Vector3(90, -90, theJet.transform.eulerAngles.z));
 
                 theJet.transform.parent = transform;
@@ -961,7 +961,7 @@ public class Player : MonoBehaviour {
                 gameObject.GetComponent<Rigidbody2D>().AddForce(new Vector2(2.5f * 320f, 1f * 200f), ForceMode2D.Impulse);
 
                 GetComponent<SpriteRenderer>().sprite = explodedMonkey;
-                theExplosion = Instantiate(explosion, new Vector3(transform.position.x, transform.position.y, 0), Quaternion.identity) as Transform;
+                theExplosion = Instantiate(explosion, new Vector3(transform.position.x, transform.position.y, 0), Quaternion.identity);
 				if ( PlayerPrefs.GetString ("sound", "on") == "on") {
 					effects.volume = 1f;
 					effects.PlayOneShot (bombSound);
@@ -1214,8 +1214,8 @@ public class Player : MonoBehaviour {
     {
         if (DataService.Instance.powerUpType != "satoshi")
         {
-            theDust = Instantiate(dust, new Vector3(transform.position.x + 0.53f, transform.position.y + 0, 0), Quaternion.identity) as Transform;
-            thePoof = Instantiate(poof, new Vector3(transform.position.x + 0.53f, transform.position.y + 0, 0), Quaternion.identity) as Transform;
+            theDust = Instantiate(dust, new Vector3(transform.position.x + 0.53f, transform.position.y + 0, 0), Quaternion.identity);
+            thePoof = Instantiate(poof, new Vector3(transform.position.x + 0.53f, transform.position.y + 0, 0), Quaternion.identity);
 
             GetComponent<Renderer>().material.color = Color.clear;
             theDust.transform.parent = transform;
@@ -1285,7 +1285,7 @@ public class Player : MonoBehaviour {
         nimbusOff = true;
         if (DataService.Instance.powerUpType != "satoshi")
         {
-            thePoof = Instantiate(poof, new Vector3(transform.position.x + 0.53f, transform.position.y + 0, 0), Quaternion.identity) as Transform;
+            thePoof = Instantiate(poof, new Vector3(transform.position.x + 0.53f, transform.position.y + 0, 0), Quaternion.identity);
 
             GetComponent<Renderer>().material.color = Color.clear;
             thePoof.transform.parent = transform;
