@@ -83,8 +83,7 @@ public class Player : MonoBehaviour {
 			gameObject.GetComponent<Rigidbody2D>().AddForce (new Vector2 (400f, 100f), ForceMode2D.Impulse);
 		}
        
-        Vector3 tempScale = new Vector3(1 * sizeBonus, 1 * sizeBonus, 1);
-        gameObject.GetComponent<Rigidbody2D>().transform.localScale = tempScale;
+        gameObject.GetComponent<Rigidbody2D>().transform.localScale = new Vector3(sizeBonus, sizeBonus, 1);
 	}
 
 	public bool didChange;
@@ -238,7 +237,7 @@ public class Player : MonoBehaviour {
 
 		// Gravity grows by one percent per purchased point: a stored "gravity" of 50 gives a
 		// gravity scale of 1 + 50 / 100 = 1.5, and with no key stored the scale stays at 1.
-		gameObject.GetComponent<Rigidbody2D> ().gravityScale = 1 + 1 * PlayerPrefs.GetFloat ("gravity", 0) / 100;
+		gameObject.GetComponent<Rigidbody2D> ().gravityScale = 1 + PlayerPrefs.GetFloat ("gravity", 0) / 100;
 		// The size, power, height and banana bonuses are read once here. The keys are deleted a
 		// few lines below, so each purchase applies to a single run only.
 		sizeBonus = PlayerPrefs.GetFloat ("size", 1.0f);
@@ -405,8 +404,7 @@ public class Player : MonoBehaviour {
         {
             scaleSize += 5;
             Debug.Log("scalesize " + scaleSize);
-            Vector3 tempScale = new Vector3(scaleSize, scaleSize, 1);
-            gameObject.GetComponent<Rigidbody2D>().transform.localScale = tempScale;
+            gameObject.GetComponent<Rigidbody2D>().transform.localScale = new Vector3(scaleSize, scaleSize, 1);
 
             Invoke("increaseSize", 0.3f);
         }
@@ -418,8 +416,7 @@ public class Player : MonoBehaviour {
 
     void decreaseSize()
     {
-        Vector3 tempScale = new Vector3(1, 1, 1);
-        gameObject.GetComponent<Rigidbody2D>().transform.localScale = tempScale;
+        gameObject.GetComponent<Rigidbody2D>().transform.localScale = Vector3.one;
     }
 
     /// <summary>
@@ -651,8 +648,7 @@ public class Player : MonoBehaviour {
                 if (gameObject.GetComponent<Rigidbody2D> ().velocity.magnitude < 0.1) {
 					if (DataService.Instance.powerUpType == "mushroom") {
 						gameObject.GetComponent<Rigidbody2D> ().freezeRotation = false;
-						Vector3 tempScale = new Vector3 (1, 1, 1);
-						gameObject.GetComponent<Rigidbody2D> ().transform.localScale = tempScale;
+						gameObject.GetComponent<Rigidbody2D> ().transform.localScale = Vector3.one;
 						StopShaking ();
 						if (!didShowStore) {
 							didShowStore = true;
@@ -666,7 +662,7 @@ public class Player : MonoBehaviour {
 					}
 				}
 				if (cam.showMenu.name == "true") {
-					gameObject.GetComponent<Rigidbody2D> ().velocity = new Vector2 (0, 0);
+					gameObject.GetComponent<Rigidbody2D> ().velocity = Vector2.zero;
 				}
 			}
 		}
@@ -742,7 +738,7 @@ public class Player : MonoBehaviour {
 					if (cam.heartCount > 0) {
 						if (!didUseHeart) {
 							cam.heartCount--;
-							gameObject.GetComponent<Rigidbody2D> ().velocity = new Vector2 (0, 0);
+							gameObject.GetComponent<Rigidbody2D> ().velocity = Vector2.zero;
 							gameObject.GetComponent<Rigidbody2D> ().gravityScale = 0;
 							
 							Invoke ("setLast", 2);
@@ -751,7 +747,7 @@ public class Player : MonoBehaviour {
 					} else if (!didUseHeart) {
 						// With no hearts left and none just used, the character is frozen and the
 						// store opens once, 2 seconds later.
-						gameObject.GetComponent<Rigidbody2D> ().velocity = new Vector2 (0, 0);
+						gameObject.GetComponent<Rigidbody2D> ().velocity = Vector2.zero;
 						gameObject.GetComponent<Rigidbody2D> ().gravityScale = 0;
 						if (!didShowStore) {
 							didShowStore = true;	
@@ -913,7 +909,7 @@ public class Player : MonoBehaviour {
 
 		float scaleX = Screen.width / screenWidth;
 		float scaleY = Screen.height / screenHeight;
-		GUI.matrix = Matrix4x4.TRS(new Vector3(0,0,0), Quaternion.identity, new Vector3(scaleX,scaleY,1));
+		GUI.matrix = Matrix4x4.TRS(Vector3.zero, Quaternion.identity, new Vector3(scaleX,scaleY,1));
 		if (flashMessage) {
 			GUI.Label(new Rect(screenWidth/2 -200, screenHeight/2 -100, 400,100), gotLetter, guiStyleFlash);
 		}
@@ -958,7 +954,7 @@ public class Player : MonoBehaviour {
             {
                 didExplode = true;
 
-                gameObject.GetComponent<Rigidbody2D>().AddForce(new Vector2(2.5f * 320f, 1f * 200f), ForceMode2D.Impulse);
+                gameObject.GetComponent<Rigidbody2D>().AddForce(new Vector2(2.5f * 320f, 200f), ForceMode2D.Impulse);
 
                 GetComponent<SpriteRenderer>().sprite = explodedMonkey;
                 theExplosion = Instantiate(explosion, new Vector3(transform.position.x, transform.position.y, 0), Quaternion.identity);
@@ -1006,7 +1002,7 @@ public class Player : MonoBehaviour {
                     effects.PlayOneShot(slipSound);
 					print ("playing slipSound");
 				}
-				gameObject.GetComponent<Rigidbody2D>().velocity = new Vector2(0, 0);
+				gameObject.GetComponent<Rigidbody2D>().velocity = Vector2.zero;
 				gameObject.GetComponent<Rigidbody2D>().AddForce(new Vector2(4f * 100f, 0f), ForceMode2D.Impulse);
 
             } else if(DataService.Instance.powerUpType == "spring")
@@ -1214,8 +1210,8 @@ public class Player : MonoBehaviour {
     {
         if (DataService.Instance.powerUpType != "satoshi")
         {
-            theDust = Instantiate(dust, new Vector3(transform.position.x + 0.53f, transform.position.y + 0, 0), Quaternion.identity);
-            thePoof = Instantiate(poof, new Vector3(transform.position.x + 0.53f, transform.position.y + 0, 0), Quaternion.identity);
+            theDust = Instantiate(dust, new Vector3(transform.position.x + 0.53f, transform.position.y, 0), Quaternion.identity);
+            thePoof = Instantiate(poof, new Vector3(transform.position.x + 0.53f, transform.position.y, 0), Quaternion.identity);
 
             GetComponent<Renderer>().material.color = Color.clear;
             theDust.transform.parent = transform;
@@ -1285,7 +1281,7 @@ public class Player : MonoBehaviour {
         nimbusOff = true;
         if (DataService.Instance.powerUpType != "satoshi")
         {
-            thePoof = Instantiate(poof, new Vector3(transform.position.x + 0.53f, transform.position.y + 0, 0), Quaternion.identity);
+            thePoof = Instantiate(poof, new Vector3(transform.position.x + 0.53f, transform.position.y, 0), Quaternion.identity);
 
             GetComponent<Renderer>().material.color = Color.clear;
             thePoof.transform.parent = transform;
