@@ -96,17 +96,17 @@ namespace FreeDraw
         }
 
         bool shouldAdd(int[] data) {
-            int i = data[1];
+            int y = data[1];
             // Flips the row for texture lookup. With height 100, y 10 reads row 90, and the modulo
             // keeps y 0 at row 0.
-            int j = ((int)Drawable.Instance.drawable_sprite.rect.height - i) % (int)Drawable.Instance.drawable_sprite.rect.height;
-            int rgb = data[5];
-            float PrevAlpha = prevTexture.GetPixel(data[0],j).a;
-            float CurrentAlpha = Drawable.Instance.drawable_texture.GetPixel(data[0], j).a;
-            Debug.Log(rgb+ " " +PrevAlpha);
+            int row = ((int)Drawable.Instance.drawable_sprite.rect.height - y) % (int)Drawable.Instance.drawable_sprite.rect.height;
+            int alpha = data[5];
+            float PrevAlpha = prevTexture.GetPixel(data[0],row).a;
+            float CurrentAlpha = Drawable.Instance.drawable_texture.GetPixel(data[0], row).a;
+            Debug.Log(alpha+ " " +PrevAlpha);
             // data[5] holds alpha, and zero means the eraser. An erased pixel is recorded only
             // when the current or snapshot texture has something there.
-            if (rgb == 0)
+            if (alpha == 0)
             {
                 // removedAmount counts only pixels still visible on the current texture.
                 if (CurrentAlpha != 0 || CurrentAlpha == 255)
@@ -174,13 +174,13 @@ namespace FreeDraw
                 return;
             }
             // Payload shape is {"data":{"pixels":[[x,y,r,g,b,a],...],"user_id":...}}.
-            Dictionary<string, Dictionary<string, object>> quest = new Dictionary<string, Dictionary<string, object>>();
+            Dictionary<string, Dictionary<string, object>> request = new Dictionary<string, Dictionary<string, object>>();
             Dictionary<string, object> data = new Dictionary<string, object>();
             data.Add("pixels", drawnPixels);
             string UserId = PlayerPrefs.GetString("userid", "");
             data.Add("user_id", UserId);
-            quest.Add("data", data);
-            string jsonString = LitJson.JsonMapper.ToJson(quest);
+            request.Add("data", data);
+            string jsonString = LitJson.JsonMapper.ToJson(request);
             Debug.Log(jsonString);
             Cam.Instance.showAlertView(LangCont.Instance.getTrans("loading", "", ""), true, "OK");
             // The payload is stored locally before the request coroutine starts.
